@@ -392,6 +392,7 @@ namespace mAutoArchive
 			// This calls the same CeRunAppAtTime entry point with a null time, which cancels the
 			// wake-up booked for this executable.
 			CeRunAppAtTimeCancel(stAppPath, null);
+			this.Closing -= new System.ComponentModel.CancelEventHandler(this.frmMain_Closing);
 			Application.Exit();
 		}
 
@@ -483,6 +484,7 @@ namespace mAutoArchive
 				txtStatus.Text = "Missing registry key. Please re-install software.";
 				Timer.Enabled = false;
 				mnuToolsArchiveNow.Enabled = false;
+				return;
 			}
 
 			// decode software registration number
@@ -504,7 +506,6 @@ namespace mAutoArchive
 						lblTrialTimeRemaining.Visible = false;
 						lblDays.Visible = false;
 						lblRegistered.Text = "Registered";
-						mnuToolsArchiveNow.Enabled = true;
 						// A registered copy re-enables the timer even if the trial logic turned it
 						// off before.
 						if(!Timer.Enabled)
@@ -563,7 +564,6 @@ namespace mAutoArchive
 						// display
 						lblDays.Text = Convert.ToString(15 - tsDaysInMode.Days)+" days";
 						Timer.Enabled = true;
-						mnuToolsArchiveNow.Enabled = true;
 					}
 				}
 				else
@@ -580,7 +580,6 @@ namespace mAutoArchive
 					}
 
 					Timer.Enabled = true;
-					mnuToolsArchiveNow.Enabled = true;
 				}
 			}
 		}
@@ -603,9 +602,9 @@ namespace mAutoArchive
 			// The form starts hidden. It is shown only from the notify icon.
 			this.Visible = false;
 			boVisibility = false;
-			// The executable's CodeBase is used both as the wake-up target and as the prefix for
+			// The executable's path is used both as the wake-up target and as the prefix for
 			// the log file name.
-			stAppPath = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.ToString(); 
+			stAppPath = System.Reflection.Assembly.GetExecutingAssembly().Location; 
 
 			// Starting the stamp at load time means no archive can fire within the first minute of
 			// running.
@@ -737,7 +736,7 @@ namespace mAutoArchive
 				foreach( FileSystemInfo fileDir in fileAndDir)
 				{
 					DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-					node.Nodes.Add(new TreeNode(dirInfoFormatted.ToString()));
+					node.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
 				}
 			}
 
@@ -752,7 +751,7 @@ namespace mAutoArchive
 					foreach( FileSystemInfo fileDir in fileAndDir)
 					{
 						DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-						node.Nodes.Add(new TreeNode(dirInfoFormatted.ToString()));
+						node.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
 					}
 				}
 			}
@@ -770,7 +769,7 @@ namespace mAutoArchive
 						foreach( FileSystemInfo fileDir in fileAndDir)
 						{
 							DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-							secondNode.Nodes.Add(new TreeNode(dirInfoFormatted.ToString()));
+							secondNode.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
 						}
 					}
 				}
@@ -791,7 +790,7 @@ namespace mAutoArchive
 							foreach( FileSystemInfo fileDir in fileAndDir)
 							{
 								DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-								thirdNode.Nodes.Add(new TreeNode(dirInfoFormatted.ToString()));
+								thirdNode.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
 							}
 						}
 					}
@@ -1114,9 +1113,11 @@ namespace mAutoArchive
 				string stWhenTime = myRegistry.ReadString(uiHandle, "WhenTimeValue");
 				int inHourWhenTime = Convert.ToInt16(stWhenTime.Substring(0, 2));
 				int inMinuteWhenTime = Convert.ToInt16(stWhenTime.Substring(3, 2));
+				int inWhenTime = myRegistry.ReadDWord(uiHandle, "WhenTime");
+				int inWhenSpace = myRegistry.ReadDWord(uiHandle, "WhenSpace");
 
 				// check if time match
-				if(inHourWhenTime == inHour && inMinuteWhenTime == inMinute && daLastArchive.AddSeconds(60) < DateTime.Now)
+				if(Convert.ToBoolean(inWhenTime) && inHourWhenTime == inHour && inMinuteWhenTime == inMinute && daLastArchive.AddSeconds(60) < DateTime.Now)
 				{
 					Timer.Enabled = false;
 					myArchiver();
@@ -1127,13 +1128,13 @@ namespace mAutoArchive
 				EvveRix.MyMemoryStatus.MyMemoryStatus.GetStorageInfo("\\", out inFreeBlocks, out inTotalBlocks);
 
 				// convert to Mb, by dividing by 1024*1024
-				double dbDiskFreeMb=Convert.ToDouble(inTotalBlocks)/1024/1024;
+				double dbDiskFreeMb=Convert.ToDouble(inFreeBlocks)/1024/1024;
 
 				// read registry for space limit
 				int inWhenSpaceValue = myRegistry.ReadDWord(uiHandle, "WhenSpaceValue");
 
 				// if free space <= limit, trigger archive
-				if(dbDiskFreeMb <= inWhenSpaceValue && daLastArchive.AddSeconds(60) < DateTime.Now )
+				if(Convert.ToBoolean(inWhenSpace) && dbDiskFreeMb <= inWhenSpaceValue && daLastArchive.AddSeconds(60) < DateTime.Now )
 				{
 					Timer.Enabled = false;
 					myArchiver();

@@ -119,7 +119,7 @@ namespace mAutoArchive
 			this.chkFreeSpace.Location = new System.Drawing.Point(8, 164);
 			this.chkFreeSpace.Size = new System.Drawing.Size(136, 16);
 			this.chkFreeSpace.Text = "Free space is less than";
-			this.chkFreeSpace.CheckStateChanged += new System.EventHandler(this.chkFreeSpace_CheckStateChanged);
+			this.chkFreeSpace.CheckedChanged += new System.EventHandler(this.chkFreeSpace_CheckStateChanged);
 			// 
 			// lblFreeSpace
 			// 
@@ -151,7 +151,7 @@ namespace mAutoArchive
 			this.chkAtEachDay.Location = new System.Drawing.Point(8, 192);
 			this.chkAtEachDay.Size = new System.Drawing.Size(128, 16);
 			this.chkAtEachDay.Text = "At this time each day";
-			this.chkAtEachDay.CheckStateChanged += new System.EventHandler(this.chkAtEachDay_CheckStateChanged);
+			this.chkAtEachDay.CheckedChanged += new System.EventHandler(this.chkAtEachDay_CheckStateChanged);
 			// 
 			// tbxAtEachDay
 			// 
@@ -472,7 +472,7 @@ namespace mAutoArchive
 				radMoveFilesTo.Checked = false;
 				// Empty text clears the move target, and it is saved as an empty string.
 				cmbMoveFilesTo.Text = "";
-				// Setting Checked fires the CheckStateChanged handlers, which re-enable the free
+				// Setting Checked fires the CheckedChanged handlers, which re-enable the free
 				// space and time inputs.
 				chkFreeSpace.Checked = true;
 				numFreeSpace.Text = "5";
