@@ -606,9 +606,8 @@ namespace mAutoArchive
 			// the log file name.
 			stAppPath = System.Reflection.Assembly.GetExecutingAssembly().Location; 
 
-			// Starting the stamp at load time means no archive can fire within the first minute of
-			// running.
-			daLastArchive = DateTime.Now;
+			// No archive has run yet, so a start by the wake-up at the set time archives at once.
+			daLastArchive = DateTime.MinValue;
 			myBuildTree();
 			mySetWakeUp();
 		}
@@ -689,7 +688,7 @@ namespace mAutoArchive
 
 		private void myBuildTree()
 		{
-			System.Text.StringBuilder lpszPath = new System.Text.StringBuilder();
+			System.Text.StringBuilder lpszPath = new System.Text.StringBuilder(260);	// MAX_PATH
 			SHGetSpecialFolderPath(0, lpszPath, CSIDL_PERSONAL, 0);
 			string stFolderPath = lpszPath.ToString();
 			
@@ -972,9 +971,9 @@ namespace mAutoArchive
 			DirectoryInfo directoryInfo = new DirectoryInfo(stPath);
 			foreach(FileSystemInfo fileInfo in directoryInfo.GetFileSystemInfos())
 			{
-				// Only entries whose attributes are exactly Directory are skipped. Every other
-				// entry is treated as a file.
-				if (fileInfo.Attributes != FileAttributes.Directory)
+				// Folders are skipped, whatever other attributes they have. Every other entry is
+				// treated as a file.
+				if ((fileInfo.Attributes & FileAttributes.Directory) != FileAttributes.Directory)
 				{
 					if(fileInfo.LastWriteTime <= daOldest)
 					{
@@ -1000,11 +999,12 @@ namespace mAutoArchive
 						// move file
 						try
 						{
-							// A failed move is ignored, and the file is still logged as moved.
+							// A file that can't be moved is left out of the log.
 							finfOldFile.MoveTo( stMoveFilesTo+@"\mAutoArchive\"+fileInfo.FullName);
 						}
 						catch
 						{
+							continue;
 						}
 						
 						try
@@ -1027,17 +1027,18 @@ namespace mAutoArchive
 			DirectoryInfo directoryInfo = new DirectoryInfo(stPath);
 			foreach(FileSystemInfo fileInfo in directoryInfo.GetFileSystemInfos())
 			{
-				if (fileInfo.Attributes != FileAttributes.Directory)
+				if ((fileInfo.Attributes & FileAttributes.Directory) != FileAttributes.Directory)
 				{
 					if(fileInfo.LastWriteTime <= daOldest)
 					{
 						try
 						{
-							// A failed delete is ignored, and the file is still logged as deleted.
+							// A file that can't be deleted is left out of the log.
 							fileInfo.Delete();
 						}
 						catch
 						{
+							continue;
 						}
 
 						try

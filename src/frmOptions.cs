@@ -418,7 +418,7 @@ namespace mAutoArchive
 
 			if (handle != 0)
 			{
-				string tempSwitch = System.Convert.ToString(System.Convert.ToChar(System.Convert.ToInt32(numOlderThanInterval.Text)));
+				string tempSwitch = System.Convert.ToString(System.Convert.ToChar(System.Convert.ToInt32(numOlderThanInterval.Value)));
 				myRegistry.WriteString(handle, "TimeInterval", "REG_DWORD", tempSwitch);
 
 				tempSwitch = cmbOlderThanUnits.Text;
@@ -437,7 +437,7 @@ namespace mAutoArchive
 				tempSwitch = System.Convert.ToString(System.Convert.ToChar(System.Convert.ToInt32(chkFreeSpace.Checked)));
 				myRegistry.WriteString(handle, "WhenSpace", "REG_DWORD", tempSwitch);
 
-				tempSwitch = System.Convert.ToString(System.Convert.ToChar(System.Convert.ToInt32(numFreeSpace.Text)));
+				tempSwitch = System.Convert.ToString(System.Convert.ToChar(System.Convert.ToInt32(numFreeSpace.Value)));
 				myRegistry.WriteString(handle, "WhenSpaceValue", "REG_DWORD", tempSwitch);
 
 				tempSwitch = System.Convert.ToString(System.Convert.ToChar(System.Convert.ToInt32(chkAtEachDay.Checked)));

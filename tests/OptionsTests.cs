@@ -56,6 +56,12 @@ namespace mAutoArchive.Tests
 			Assert.True(Ticked(options, "radMoveFilesTo") && Box(options, "cmbMoveFilesTo").Enabled);
 			Assert.False(Ticked(options, "chkAtEachDay") || Box(options, "tbxAtEachDay").Enabled);
 			Assert.Equal("07:05", Box(options, "tbxAtEachDay").Text);
+
+			// a cleared interval keeps the saved one, and the rest is still saved
+			Box(options, "numOlderThanInterval").Text = "";
+			Box(options, "cmbOlderThanUnits").Text = "Weeks";
+			options.Close();
+			Assert.Equal(new object[] { 2, "Weeks" }, new[] { "TimeInterval", "TimeUnits" }.Select(Get));
 		}
 
 		[Fact]
