@@ -119,7 +119,7 @@ namespace mAutoArchive
 			this.chkFreeSpace.Location = new System.Drawing.Point(8, 164);
 			this.chkFreeSpace.Size = new System.Drawing.Size(136, 16);
 			this.chkFreeSpace.Text = "Free space is less than";
-			this.chkFreeSpace.CheckedChanged += new System.EventHandler(this.chkFreeSpace_CheckStateChanged);
+			this.chkFreeSpace.CheckedChanged += new System.EventHandler(this.chkFreeSpace_CheckedChanged);
 			// 
 			// lblFreeSpace
 			// 
@@ -151,7 +151,7 @@ namespace mAutoArchive
 			this.chkAtEachDay.Location = new System.Drawing.Point(8, 192);
 			this.chkAtEachDay.Size = new System.Drawing.Size(128, 16);
 			this.chkAtEachDay.Text = "At this time each day";
-			this.chkAtEachDay.CheckedChanged += new System.EventHandler(this.chkAtEachDay_CheckStateChanged);
+			this.chkAtEachDay.CheckedChanged += new System.EventHandler(this.chkAtEachDay_CheckedChanged);
 			// 
 			// tbxAtEachDay
 			// 
@@ -379,7 +379,7 @@ namespace mAutoArchive
 			}
 		}
 
-		private void chkFreeSpace_CheckStateChanged(object sender, System.EventArgs e)
+		private void chkFreeSpace_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if (chkFreeSpace.Checked == true)
 			{
@@ -393,7 +393,7 @@ namespace mAutoArchive
 			}
 		}
 
-		private void chkAtEachDay_CheckStateChanged(object sender, System.EventArgs e)
+		private void chkAtEachDay_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if (chkAtEachDay.Checked == true)
 			{
