@@ -346,7 +346,7 @@ namespace mAutoArchive
 			string stArg = "";
 			if(stArgArray.Length > 0)
 			{
-				stArg = stArgArray[0].ToString();
+				stArg = stArgArray[0];
 			}
 
 			// see if there's already a form instance running
@@ -644,7 +644,7 @@ namespace mAutoArchive
 				int inValue;
 				foreach(TreeNode firstNode in treeFolders.Nodes)
 				{
-					stPath = firstNode.FullPath.ToString();
+					stPath = firstNode.FullPath;
 					inValue = myRegistry.ReadDWord(uiHandle, stPath);
 					firstNode.Checked = Convert.ToBoolean(inValue);
 
@@ -652,25 +652,25 @@ namespace mAutoArchive
 					// value reads as unchecked.
 					foreach(TreeNode node in treeFolders.Nodes[firstNode.Index].Nodes)
 					{
-						stPath = node.FullPath.ToString();
+						stPath = node.FullPath;
 						inValue = myRegistry.ReadDWord(uiHandle, stPath);
 						node.Checked = Convert.ToBoolean(inValue);
 
 						foreach(TreeNode secondNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes)
 						{
-							stPath = secondNode.FullPath.ToString();
+							stPath = secondNode.FullPath;
 							inValue = myRegistry.ReadDWord(uiHandle, stPath);
 							secondNode.Checked = Convert.ToBoolean(inValue);
 
 							foreach(TreeNode thirdNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes)
 							{
-								stPath = thirdNode.FullPath.ToString();
+								stPath = thirdNode.FullPath;
 								inValue = myRegistry.ReadDWord(uiHandle, stPath);
 								thirdNode.Checked = Convert.ToBoolean(inValue);
 
 								foreach(TreeNode fourthNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes[thirdNode.Index].Nodes)
 								{
-									stPath = fourthNode.FullPath.ToString();
+									stPath = fourthNode.FullPath;
 									inValue = myRegistry.ReadDWord(uiHandle, stPath);
 									fourthNode.Checked = Convert.ToBoolean(inValue);
 								}
@@ -723,13 +723,13 @@ namespace mAutoArchive
 				// Top nodes hold the full path, so the FullPath of a child becomes an absolute
 				// path such as "\My Documents\Work". That path is both the folder to scan and the
 				// registry value name that holds its tick.
-				treeFolders.Nodes.Add(new TreeNode(dirInfoFormatted.FullName.ToString()));
+				treeFolders.Nodes.Add(new TreeNode(dirInfoFormatted.FullName));
 			}
 
 			// get root folder subfolders
 			foreach(TreeNode node in treeFolders.Nodes)
 			{
-				stFolderPath = node.FullPath.ToString();
+				stFolderPath = node.FullPath;
 				dirInfo = new DirectoryInfo(stFolderPath);
 				fileAndDir = dirInfo.GetDirectories("*");
 				foreach( FileSystemInfo fileDir in fileAndDir)
@@ -744,7 +744,7 @@ namespace mAutoArchive
 			{
 				foreach(TreeNode node in treeFolders.Nodes[firstNode.Index].Nodes)
 				{
-					stFolderPath = node.FullPath.ToString();
+					stFolderPath = node.FullPath;
 					dirInfo = new DirectoryInfo(stFolderPath);
 					fileAndDir = dirInfo.GetDirectories("*");
 					foreach( FileSystemInfo fileDir in fileAndDir)
@@ -762,7 +762,7 @@ namespace mAutoArchive
 				{
 					foreach(TreeNode secondNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes)
 					{
-						stFolderPath = secondNode.FullPath.ToString();
+						stFolderPath = secondNode.FullPath;
 						dirInfo = new DirectoryInfo(stFolderPath);
 						fileAndDir = dirInfo.GetDirectories("*");
 						foreach( FileSystemInfo fileDir in fileAndDir)
@@ -783,7 +783,7 @@ namespace mAutoArchive
 					{
 						foreach(TreeNode thirdNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes)
 						{
-							stFolderPath = thirdNode.FullPath.ToString();
+							stFolderPath = thirdNode.FullPath;
 							dirInfo = new DirectoryInfo(stFolderPath);
 							fileAndDir = dirInfo.GetDirectories("*");
 							foreach( FileSystemInfo fileDir in fileAndDir)
@@ -859,7 +859,7 @@ namespace mAutoArchive
 				{
 					// Each checked folder is processed alone. Ticking a parent does not cover its
 					// children unless they are ticked too.
-					stPath = firstNode.FullPath.ToString();
+					stPath = firstNode.FullPath;
 					if( firstNode.Checked)
 					{
 						// A non-zero MoveFiles moves old files to the archive folder. Otherwise
@@ -876,7 +876,7 @@ namespace mAutoArchive
 
 					foreach(TreeNode node in treeFolders.Nodes[firstNode.Index].Nodes)
 					{
-						stPath = node.FullPath.ToString();
+						stPath = node.FullPath;
 						if( node.Checked)
 						{
 							if(Convert.ToBoolean(inMoveFiles))
@@ -891,7 +891,7 @@ namespace mAutoArchive
 
 						foreach(TreeNode secondNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes)
 						{
-							stPath = secondNode.FullPath.ToString();
+							stPath = secondNode.FullPath;
 							if(secondNode.Checked)
 							{
 								if(Convert.ToBoolean(inMoveFiles))
@@ -906,7 +906,7 @@ namespace mAutoArchive
 
 							foreach(TreeNode thirdNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes)
 							{
-								stPath = thirdNode.FullPath.ToString();
+								stPath = thirdNode.FullPath;
 								if(thirdNode.Checked)
 								{
 									if(Convert.ToBoolean(inMoveFiles))
@@ -921,7 +921,7 @@ namespace mAutoArchive
 
 								foreach(TreeNode fourthNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes[thirdNode.Index].Nodes)
 								{
-									stPath =  fourthNode.FullPath.ToString();
+									stPath =  fourthNode.FullPath;
 									if(fourthNode.Checked)
 									{
 										if(Convert.ToBoolean(inMoveFiles))
@@ -1010,7 +1010,7 @@ namespace mAutoArchive
 						try
 						{
 							StreamWriter sw = new StreamWriter(stAppPath+"logfile.txt", true);
-							sw.WriteLine(fileInfo.FullName.ToString()+ " moved");
+							sw.WriteLine(fileInfo.FullName+ " moved");
 							sw.Close();
 						}
 						catch
@@ -1044,7 +1044,7 @@ namespace mAutoArchive
 						try
 						{
 							StreamWriter sw = new StreamWriter(stAppPath+"logfile.txt", true);
-							sw.WriteLine(fileInfo.FullName.ToString() + " deleted");
+							sw.WriteLine(fileInfo.FullName + " deleted");
 							sw.Close();
 						}
 						catch
@@ -1162,7 +1162,7 @@ namespace mAutoArchive
 				// It is handed to WriteString with type REG_DWORD, so it reads back through
 				// ReadDWord as 1 or 0.
 				stValue = Convert.ToString(Convert.ToChar(Convert.ToInt32(e.Node.Checked)));
-				myRegistry.WriteString(uiHandle, e.Node.FullPath.ToString(), "REG_DWORD", stValue);
+				myRegistry.WriteString(uiHandle, e.Node.FullPath, "REG_DWORD", stValue);
 				myRegistry.CloseKey(uiHandle);			
 			}
 			else
@@ -1197,27 +1197,27 @@ namespace mAutoArchive
 				{
 					// The registry is written first. Setting Checked then also raises AfterCheck,
 					// which writes the same value again.
-					myRegistry.WriteString(uiHandle, firstNode.FullPath.ToString(), "REG_DWORD", stValue);
+					myRegistry.WriteString(uiHandle, firstNode.FullPath, "REG_DWORD", stValue);
 					firstNode.Checked = true;
 
 					foreach(TreeNode node in treeFolders.Nodes[firstNode.Index].Nodes)
 					{
-						myRegistry.WriteString(uiHandle, node.FullPath.ToString(), "REG_DWORD", stValue);
+						myRegistry.WriteString(uiHandle, node.FullPath, "REG_DWORD", stValue);
 						node.Checked = true;
 
 						foreach(TreeNode secondNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes)
 						{
-							myRegistry.WriteString(uiHandle, secondNode.FullPath.ToString(), "REG_DWORD", stValue);
+							myRegistry.WriteString(uiHandle, secondNode.FullPath, "REG_DWORD", stValue);
 							secondNode.Checked = true;
 
 							foreach(TreeNode thirdNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes)
 							{
-								myRegistry.WriteString(uiHandle, thirdNode.FullPath.ToString(), "REG_DWORD", stValue);
+								myRegistry.WriteString(uiHandle, thirdNode.FullPath, "REG_DWORD", stValue);
 								thirdNode.Checked = true;
 
 								foreach(TreeNode fourthNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes[thirdNode.Index].Nodes)
 								{
-									myRegistry.WriteString(uiHandle, fourthNode.FullPath.ToString(), "REG_DWORD", stValue);
+									myRegistry.WriteString(uiHandle, fourthNode.FullPath, "REG_DWORD", stValue);
 									fourthNode.Checked = true;
 								}
 							}
@@ -1242,27 +1242,27 @@ namespace mAutoArchive
 
 				foreach(TreeNode firstNode in treeFolders.Nodes)
 				{
-					myRegistry.WriteString(uiHandle, firstNode.FullPath.ToString(), "REG_DWORD", stValue);
+					myRegistry.WriteString(uiHandle, firstNode.FullPath, "REG_DWORD", stValue);
 					firstNode.Checked = false;
 
 					foreach(TreeNode node in treeFolders.Nodes[firstNode.Index].Nodes)
 					{
-						myRegistry.WriteString(uiHandle, node.FullPath.ToString(), "REG_DWORD", stValue);
+						myRegistry.WriteString(uiHandle, node.FullPath, "REG_DWORD", stValue);
 						node.Checked = false;
 
 						foreach(TreeNode secondNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes)
 						{
-							myRegistry.WriteString(uiHandle, secondNode.FullPath.ToString(), "REG_DWORD", stValue);
+							myRegistry.WriteString(uiHandle, secondNode.FullPath, "REG_DWORD", stValue);
 							secondNode.Checked = false;
 
 							foreach(TreeNode thirdNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes)
 							{
-								myRegistry.WriteString(uiHandle, thirdNode.FullPath.ToString(), "REG_DWORD", stValue);
+								myRegistry.WriteString(uiHandle, thirdNode.FullPath, "REG_DWORD", stValue);
 								thirdNode.Checked = false;
 
 								foreach(TreeNode fourthNode in treeFolders.Nodes[firstNode.Index].Nodes[node.Index].Nodes[secondNode.Index].Nodes[thirdNode.Index].Nodes)
 								{
-									myRegistry.WriteString(uiHandle, fourthNode.FullPath.ToString(), "REG_DWORD", stValue);
+									myRegistry.WriteString(uiHandle, fourthNode.FullPath, "REG_DWORD", stValue);
 									fourthNode.Checked = false;
 								}
 							}

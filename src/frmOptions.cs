@@ -274,7 +274,7 @@ namespace mAutoArchive
 				// system are offered as move targets. Plain folders are left out.
 				if((myDirectoryInfoItem.Attributes & myAttributes) == myAttributes)
 				{
-					cmbMoveFilesTo.Items.Add(myDirectoryInfoItem.Name.ToString());
+					cmbMoveFilesTo.Items.Add(myDirectoryInfoItem.Name);
 				}
 			}
 
