@@ -719,11 +719,10 @@ namespace mAutoArchive
 			FileSystemInfo[] fileAndDir = dirInfo.GetDirectories(stSearchString);
 			foreach( FileSystemInfo fileDir in fileAndDir)
 			{
-				DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
 				// Top nodes hold the full path, so the FullPath of a child becomes an absolute
 				// path such as "\My Documents\Work". That path is both the folder to scan and the
 				// registry value name that holds its tick.
-				treeFolders.Nodes.Add(new TreeNode(dirInfoFormatted.FullName));
+				treeFolders.Nodes.Add(new TreeNode(fileDir.FullName));
 			}
 
 			// get root folder subfolders
@@ -734,8 +733,7 @@ namespace mAutoArchive
 				fileAndDir = dirInfo.GetDirectories("*");
 				foreach( FileSystemInfo fileDir in fileAndDir)
 				{
-					DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-					node.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
+					node.Nodes.Add(new TreeNode(fileDir.Name));
 				}
 			}
 
@@ -749,8 +747,7 @@ namespace mAutoArchive
 					fileAndDir = dirInfo.GetDirectories("*");
 					foreach( FileSystemInfo fileDir in fileAndDir)
 					{
-						DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-						node.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
+						node.Nodes.Add(new TreeNode(fileDir.Name));
 					}
 				}
 			}
@@ -767,8 +764,7 @@ namespace mAutoArchive
 						fileAndDir = dirInfo.GetDirectories("*");
 						foreach( FileSystemInfo fileDir in fileAndDir)
 						{
-							DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-							secondNode.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
+							secondNode.Nodes.Add(new TreeNode(fileDir.Name));
 						}
 					}
 				}
@@ -788,8 +784,7 @@ namespace mAutoArchive
 							fileAndDir = dirInfo.GetDirectories("*");
 							foreach( FileSystemInfo fileDir in fileAndDir)
 							{
-								DirectoryInfo dirInfoFormatted = (DirectoryInfo)fileDir;
-								thirdNode.Nodes.Add(new TreeNode(dirInfoFormatted.Name));
+								thirdNode.Nodes.Add(new TreeNode(fileDir.Name));
 							}
 						}
 					}
@@ -1086,8 +1081,8 @@ namespace mAutoArchive
 				ts.wDay = Convert.ToUInt16(daWakeDay.Day);
 				ts.wHour = Convert.ToUInt16(inHour);
 				ts.wMinute = Convert.ToUInt16(inMinute);
-				ts.wSecond = Convert.ToUInt16(0);
-				ts.wMilliseconds = Convert.ToUInt16(0);
+				ts.wSecond = 0;
+				ts.wMilliseconds = 0;
 				CeRunAppAtTime(stAppPath, ref ts); 
 				myRegistry.CloseKey(uiHandle);			
 			}

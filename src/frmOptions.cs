@@ -346,12 +346,10 @@ namespace mAutoArchive
 				}
 			
 				string atTime = myRegistry.ReadString(handle, "WhenTimeValue");
-				ReflectionIT.Time myTime = new ReflectionIT.Time();
 				// The stored time is read by fixed position, hours from characters 0-1 and minutes
 				// from 3-4, so it must be two-digit "HH?MM", e.g. "23:30". A shorter or empty
 				// string makes Substring throw.
-				myTime = new ReflectionIT.Time(Convert.ToInt16(atTime.Substring(0,2)), Convert.ToInt16(atTime.Substring(3,2)));
-				tbxAtEachDay.Time = myTime;
+				tbxAtEachDay.Time = new ReflectionIT.Time(Convert.ToInt16(atTime.Substring(0,2)), Convert.ToInt16(atTime.Substring(3,2)));
 
 				myRegistry.CloseKey(handle);
 			}
@@ -477,9 +475,7 @@ namespace mAutoArchive
 				chkFreeSpace.Checked = true;
 				numFreeSpace.Text = "5";
 				chkAtEachDay.Checked = true;
-				ReflectionIT.Time myTime = new ReflectionIT.Time();
-				myTime = new ReflectionIT.Time(23, 30);
-				tbxAtEachDay.Time = myTime;
+				tbxAtEachDay.Time = new ReflectionIT.Time(23, 30);
 			}
 		}
 	}
